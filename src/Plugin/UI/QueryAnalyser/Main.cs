@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using log4net;
 using ICSharpCode.TextEditor;
-using QueryAnalyserCodeCompletion;
 using PluginInterface;
 using WeifenLuo.WinFormsUI.Docking;
 

@@ -560,6 +560,59 @@ namespace Plugin.UI.QueryAnalyser
         }
 
         /// <summary>
+        /// Kommenterar markerade rader, eller avkommenterar dem om alla redan är kommenterade.
+        /// </summary>
+        /// <param name="editor">
+        /// Editor.
+        /// </param>
+        /// <param name="length">
+        /// Length of the comment marker.
+        /// </param>
+        /// <param name="comment">
+        /// Line comment marker.
+        /// </param>
+        private void ToggleCommentSelection(TextEditorControl editor, int length, string comment)
+        {
+            TextAreaControl area = editor.ActiveTextAreaControl;
+            bool selected = area.SelectionManager.HasSomethingSelected;
+            int first = selected ? area.SelectionManager.StartPosition.Y : area.Caret.Line;
+            int last = selected ? area.SelectionManager.EndPosition.Y : first;
+
+            // A selection that ends at the start of a line does not take in that line.
+            if (selected && last > first && area.SelectionManager.EndPosition.X == 0)
+            {
+                last--;
+            }
+
+            bool commented = true;
+            for (int line = first; line <= last; line++)
+            {
+                commented &= editor.Document.GetLineText(line).StartsWith(comment);
+            }
+
+            editor.BeginUpdate();
+            for (int line = first; line <= last; line++)
+            {
+                if (commented)
+                {
+                    editor.Document.Remove(editor.Document.GetLineOffset(line), length);
+                }
+                else
+                {
+                    editor.Document.Insert(editor.Document.GetLineOffset(line), comment);
+                }
+            }
+
+            editor.EndUpdate();
+
+            // The whole lines stay selected, so the same key toggles them back.
+            if (selected)
+            {
+                area.SelectionManager.SetSelection(new System.Drawing.Point(0, first), new System.Drawing.Point(0, last + 1));
+            }
+        }
+
+        /// <summary>
         /// Avbryt query.
         /// </summary>
         /// <param name="p">

@@ -7,21 +7,23 @@ using log4net;
 using Plugin.UI.QueryAnalyser;
 using WeifenLuo.WinFormsUI.Docking;
 
-class EditorCompletionHandler
+namespace Plugin.UI.QueryAnalyser.CodeCompletion
+{
+class TextAreaCompletion
 {
 	private readonly QueryDocument mainForm;
 	private readonly TextEditorControl editor;
 	private CodeCompletionWindow codeCompletionWindow;
 
-	private EditorCompletionHandler( QueryDocument mainForm, TextEditorControl editor )
+	private TextAreaCompletion( QueryDocument mainForm, TextEditorControl editor )
 	{
 		this.mainForm = mainForm;
 		this.editor = editor;
 	}
 
-	public static EditorCompletionHandler Attach( QueryDocument c, TextEditorControl d )
+	public static TextAreaCompletion Attach( QueryDocument c, TextEditorControl d )
 	{
-		var controller = new EditorCompletionHandler( c, d );
+		var controller = new TextAreaCompletion( c, d );
 		d.ActiveTextAreaControl.TextArea.KeyEventHandler += controller.TextArea_KeyEventHandler;
 		// Disposing the editor runs the close handler, so an open window is released too.
 		d.Disposed += controller.CodeCompletionWindowClosed;
@@ -72,4 +74,5 @@ class EditorCompletionHandler
 	}
 
 	private static readonly ILog log = LogManager.GetLogger( System.Reflection.MethodBase.GetCurrentMethod().DeclaringType );
+}
 }
