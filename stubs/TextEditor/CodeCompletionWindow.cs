@@ -86,6 +86,7 @@ namespace ICSharpCode.TextEditor.Gui.CompletionWindow
             window.Location = textArea.PointToScreen(new Point(caret.X, caret.Y + textArea.Font.Height));
             window.Show(parent);
             textArea.Focus();
+            window.BringToFront();
             return window;
         }
 

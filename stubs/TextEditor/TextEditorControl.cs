@@ -147,11 +147,13 @@ namespace ICSharpCode.TextEditor
 
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
+            // Mono's X11 driver types Ctrl+Space as NUL, where Windows types a space.
+            char ch = e.KeyChar == '\0' && (ModifierKeys & Keys.Control) != 0 ? ' ' : e.KeyChar;
             if (KeyEventHandler != null)
             {
                 foreach (KeyEventHandler handler in KeyEventHandler.GetInvocationList())
                 {
-                    if (handler(e.KeyChar))
+                    if (handler(ch))
                     {
                         e.Handled = true;
                         return;
