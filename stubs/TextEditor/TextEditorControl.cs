@@ -107,7 +107,10 @@ namespace ICSharpCode.TextEditor
         }
     }
 
-    /// <summary>The editing surface; lines end in "\n" only, so offsets match Text.</summary>
+    /// <summary>
+    /// The editing surface; lines end in "\n" only, so offsets match Text. Mono's SelectionLength
+    /// counts each line end twice, so the length of a selection is that of SelectedText.
+    /// </summary>
     public class TextArea : RichTextBox
     {
         private readonly TextEditorControl owner;
@@ -229,7 +232,7 @@ namespace ICSharpCode.TextEditor
                 return;
             }
 
-            int selectionStart = SelectionStart, selectionLength = SelectionLength;
+            int selectionStart = SelectionStart, selectionLength = SelectedText.Length;
             colouring = true;
             try
             {
@@ -263,7 +266,14 @@ namespace ICSharpCode.TextEditor
         public Point Position
         {
             get { return TextDocument.PositionOf(textArea.Text, textArea.SelectionStart); }
-            set { textArea.Select(TextDocument.OffsetOf(textArea.Text, value), 0); }
+            set
+            {
+                // A text box keeps its caret on the selection, so a selection stays as it is.
+                if (textArea.SelectionLength == 0)
+                {
+                    textArea.Select(TextDocument.OffsetOf(textArea.Text, value), 0);
+                }
+            }
         }
 
         public int Line
@@ -304,7 +314,7 @@ namespace ICSharpCode.TextEditor
 
         public Point EndPosition
         {
-            get { return TextDocument.PositionOf(textArea.Text, textArea.SelectionStart + textArea.SelectionLength); }
+            get { return TextDocument.PositionOf(textArea.Text, textArea.SelectionStart + textArea.SelectedText.Length); }
         }
 
         public void SetSelection(Point startPosition, Point endPosition)

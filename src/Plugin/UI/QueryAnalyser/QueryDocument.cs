@@ -1025,7 +1025,7 @@ namespace Plugin.UI.QueryAnalyser
             }
 
             // Skapa ny anslutning eller återanvänd?
-            if (this.connectionString != this.OwnerPlugin.Alias.ADOConnectionString)
+            if (this.connectionString != this.OwnerPlugin.Alias.ADOConnectionString || (this.dbConnection != null && this.dbConnection.State == System.Data.ConnectionState.Closed))
             {
                 this.connectionString = this.OwnerPlugin.Alias.ADOConnectionString;
 
@@ -1045,8 +1045,8 @@ namespace Plugin.UI.QueryAnalyser
 
                     this.dbConnection = new SQL.SqlConnection(b.ConnectionString);
                     // Open can throw here, for example when the server cannot be reached. The new
-                    // connection string is already stored at that point, so a later call with the
-                    // same alias will not try to reconnect.
+                    // connection then stays closed, so a later call with the same alias reconnects,
+                    // as it does after a cancelled query closed the connection.
                     this.dbConnection.Open();
                 }
                 else

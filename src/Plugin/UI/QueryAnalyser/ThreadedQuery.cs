@@ -55,6 +55,9 @@ namespace Plugin.UI.QueryAnalyser
             {
                 try
                 {
+                    // The attention tells the server to stop sending, so closing the reader need
+                    // not drain the remaining rows.
+                    _command.Cancel();
                 }
                 finally
                 {
