@@ -17,6 +17,7 @@ namespace Host
     {
         private readonly string[] args;
         private readonly ToolStripMenuItem aliasMenu = new ToolStripMenuItem("Alias");
+        private readonly ToolStripMenuItem windowMenu = new ToolStripMenuItem("Fönster");
 
         public HostForm(string[] args)
         {
@@ -36,8 +37,10 @@ namespace Host
             var category = new ToolStripMenuItem(Plugin.Category.ToString());
             category.DropDownItems.Add(Plugin.Caption, null, (s, e) => Plugin.Show(DockState.Document)).ToolTipText = Plugin.Description;
             aliasMenu.DropDownOpening += (s, e) => ListAliases();
+            windowMenu.DropDownOpening += (s, e) => ListWindows();
             menu.Items.Add(category);
             menu.Items.Add(aliasMenu);
+            menu.Items.Add(windowMenu);
             MainMenuStrip = menu;
             Controls.Add(DockPanel);
             Controls.Add(menu);
@@ -104,6 +107,19 @@ namespace Host
                 var item = new ToolStripMenuItem(alias, null, (s, e) => SelectAlias(alias)) { Checked = alias == Alias.Selected };
                 aliasMenu.DropDownItems.Add(item);
             }
+        }
+
+        /// <summary>The DockPanel's default theme draws no tabs, so its windows are picked and closed here.</summary>
+        private void ListWindows()
+        {
+            windowMenu.DropDownItems.Clear();
+            foreach (DockContent content in DockPanel.Documents.OfType<DockContent>().ToList())
+            {
+                DockContent window = content;
+                windowMenu.DropDownItems.Add(new ToolStripMenuItem(window.TabText, null, (s, e) => window.Activate()) { Checked = window == DockPanel.ActiveDocument });
+            }
+
+            windowMenu.DropDownItems.Add("Stäng", null, (s, e) => ((DockContent)DockPanel.ActiveDocument)?.Close()).Enabled = DockPanel.ActiveDocument != null;
         }
 
         /// <summary>A theme made of the DockPanel's own default factories, which it can show content with.</summary>
