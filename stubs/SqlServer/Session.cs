@@ -251,31 +251,36 @@ namespace SqlServer
                 using (var command = new SqliteCommand(noExec ? "EXPLAIN " + text : text, db))
                 {
                     running = command;
-                    if (noExec)
+                    try
                     {
-                        command.ExecuteNonQuery();
-                    }
-                    else if (print.Success)
-                    {
-                        Flush(true);
-                        Message(0xAB, 0, 0, Convert.ToString(command.ExecuteScalar(), CultureInfo.InvariantCulture));
-                    }
-                    else
-                    {
-                        using (SqliteDataReader reader = command.ExecuteReader())
+                        if (noExec)
                         {
-                            if (reader.FieldCount > 0)
+                            command.ExecuteNonQuery();
+                        }
+                        else if (print.Success)
+                        {
+                            Flush(true);
+                            Message(0xAB, 0, 0, Convert.ToString(command.ExecuteScalar(), CultureInfo.InvariantCulture));
+                        }
+                        else
+                        {
+                            using (SqliteDataReader reader = command.ExecuteReader())
                             {
-                                Result(reader);
-                            }
-                            else
-                            {
-                                Done(Changes.IsMatch(statement) ? DoneCount : 0, reader.RecordsAffected);
+                                if (reader.FieldCount > 0)
+                                {
+                                    Result(reader);
+                                }
+                                else
+                                {
+                                    Done(Changes.IsMatch(statement) ? DoneCount : 0, reader.RecordsAffected);
+                                }
                             }
                         }
                     }
-
-                    running = null;
+                    finally
+                    {
+                        running = null;
+                    }
                 }
             }
         }

@@ -267,7 +267,6 @@ namespace QueryAnalyser.Tests
             using (var host = new TestHost())
             {
                 QueryDocument document = host.Document;
-                Pump(() => document.DbCache.Tables.Count > 0 || true);
                 bool warned = false;
                 document.DbCache.WarnMessage += (s, e) => warned = true;
 

@@ -80,6 +80,8 @@ namespace Dalbetra.Windows.Forms
 
 		private class TabStripRenderer : ToolStripRenderer
 		{
+			private static readonly ToolStripRenderer SystemRenderer = new ToolStripSystemRenderer();
+			private static readonly ToolStripRenderer ProfessionalRenderer = new ToolStripProfessionalRenderer();
 			private readonly TabStrip strip;
 
 			public TabStripRenderer
@@ -96,10 +98,10 @@ namespace Dalbetra.Windows.Forms
 				{
 					if (strip.RenderStyle == ToolStripRenderMode.System)
 					{
-						return new ToolStripSystemRenderer();
+						return SystemRenderer;
 					}
 
-					return strip.RenderStyle == ToolStripRenderMode.Professional ? new ToolStripProfessionalRenderer() : ToolStripManager.Renderer;
+					return strip.RenderStyle == ToolStripRenderMode.Professional ? ProfessionalRenderer : ToolStripManager.Renderer;
 				}
 			}
 
