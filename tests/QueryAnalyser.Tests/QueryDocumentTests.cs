@@ -249,9 +249,7 @@ namespace QueryAnalyser.Tests
 
                 document.TextEditor.Text = "SELECT * FROM ku";
                 document.TextEditor.ActiveTextAreaControl.Caret.Position = new Point(16, 0);
-                host.Form.Activate();
-                document.TextEditor.ActiveTextAreaControl.TextArea.Focus();
-                XdoTool("key ctrl+space");
+                XdoTool("windowfocus " + document.TextEditor.ActiveTextAreaControl.TextArea.Handle + "; xdotool key ctrl+space");
                 Pump(() => Application.OpenForms.OfType<CodeCompletionWindow>().Any());
 
                 CodeCompletionWindow window = Application.OpenForms.OfType<CodeCompletionWindow>().Single();
