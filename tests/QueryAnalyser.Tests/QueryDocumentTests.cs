@@ -293,7 +293,10 @@ namespace QueryAnalyser.Tests
                     .Invoke(Field<Label>(document, "labelInfoBar"), new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
                 Assert.False(bar.Visible);
 
-                Key(document, Keys.F5);
+                // A message from the query's worker thread hides after three seconds too.
+                host.Form.Alias.Select("Lokal");
+                host.Run(document, "SELECT 1 AS a;");
+                Assert.True(bar.Visible);
                 Pump(() => !bar.Visible, 5000);
             }
         }

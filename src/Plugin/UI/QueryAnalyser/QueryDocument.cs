@@ -1169,10 +1169,11 @@ namespace Plugin.UI.QueryAnalyser
         private void NewInformation(string p)
         {
             // This is called from worker callbacks and connection events, so it hops onto the UI
-            // thread before touching the label and timer.
-            if (this.panelInfoBar.InvokeRequired)
+            // thread before touching the label and timer. The window is asked, not the hidden bar,
+            // which may have no handle yet and would then answer that no hop is needed.
+            if (this.InvokeRequired)
             {
-                this.panelInfoBar.Invoke(new Action<string>(this.NewInformation), new object[] { p });
+                this.Invoke(new Action<string>(this.NewInformation), new object[] { p });
                 return;
             }
 
