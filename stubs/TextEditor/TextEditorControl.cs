@@ -48,7 +48,10 @@ namespace ICSharpCode.TextEditor
             get { return textArea.Text; }
             set
             {
+                // Coloured once, here, rather than again by the change event.
+                textArea.BeginUpdate();
                 textArea.Text = TextDocument.Normalize(value);
+                textArea.EndUpdate();
                 textArea.Highlight(0, textArea.TextLength);
             }
         }
