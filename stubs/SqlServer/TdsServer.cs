@@ -42,11 +42,6 @@ namespace SqlServer
             new Thread(Accept) { IsBackground = true }.Start();
         }
 
-        public void Stop()
-        {
-            listener.Stop();
-        }
-
         private void Accept()
         {
             while (true)

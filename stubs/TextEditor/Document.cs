@@ -177,7 +177,7 @@ namespace ICSharpCode.TextEditor.Document
             {
                 var document = new XmlDocument();
                 document.Load(reader);
-                return new DefaultHighlightingStrategy(name, document);
+                return new DefaultHighlightingStrategy(document);
             }
         }
     }
@@ -187,9 +187,8 @@ namespace ICSharpCode.TextEditor.Document
         private static readonly Regex Word = new Regex(@"[\w@#]+|\(\w+\)");
         private readonly Dictionary<string, Color> keywords;
 
-        internal DefaultHighlightingStrategy(string name, XmlDocument document)
+        internal DefaultHighlightingStrategy(XmlDocument document)
         {
-            Name = name;
             bool ignoreCase = document.SelectSingleNode("//*[@ignorecase='true']") != null;
             keywords = new Dictionary<string, Color>(ignoreCase ? StringComparer.OrdinalIgnoreCase : StringComparer.Ordinal);
             foreach (XmlElement list in document.GetElementsByTagName("KeyWords"))
@@ -201,8 +200,6 @@ namespace ICSharpCode.TextEditor.Document
                 }
             }
         }
-
-        public string Name { get; private set; }
 
         internal IEnumerable<(int Offset, int Length, Color Color)> Words(string text, int start, int end)
         {

@@ -137,11 +137,6 @@ namespace ICSharpCode.TextEditor
 
         internal DefaultHighlightingStrategy Highlighting { get; set; }
 
-        public TextEditorControl MotherTextEditorControl
-        {
-            get { return owner; }
-        }
-
         protected override void OnKeyDown(KeyEventArgs e)
         {
             owner.RaiseKeyDown(e);
@@ -283,11 +278,6 @@ namespace ICSharpCode.TextEditor
         {
             get { return Position.Y; }
             set { Position = new Point(0, value); }
-        }
-
-        public int Offset
-        {
-            get { return textArea.SelectionStart; }
         }
     }
 
