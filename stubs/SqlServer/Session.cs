@@ -4,6 +4,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -35,7 +36,9 @@ namespace SqlServer
         private SqliteConnection db;
         private SqliteCommand running;
         private Thread worker;
+        private readonly Timer keepAlive;
         private volatile bool cancelled;
+        private bool stepping;
         private int pendingStatus = -1;
         private long pendingCount;
 
@@ -45,6 +48,7 @@ namespace SqlServer
             this.stream = client.GetStream();
             this.writer = new TdsWriter(stream);
             this.folder = folder;
+            this.keepAlive = new Timer(KeepAlive, null, 100, 100);
         }
 
         public void Run()
@@ -83,6 +87,7 @@ namespace SqlServer
             finally
             {
                 cancelled = true;
+                keepAlive.Dispose();
                 Interrupt();
                 Finish();
                 client.Close();
@@ -179,12 +184,61 @@ namespace SqlServer
             writer.Send(true);
         }
 
+        /// <summary>
+        /// SqliteCommand.Cancel reaches only a data reader, not a statement still in its first step (an aggregate);
+        /// the connection's internal engine interrupts whatever runs on it (sqlite3_interrupt).
+        /// </summary>
         private void Interrupt()
         {
-            SqliteCommand command = running;
-            if (command != null)
+            if (running != null)
             {
-                command.Cancel();
+                object engine = typeof(SqliteConnection).GetField("_sql", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(db);
+                engine.GetType().GetMethod("Cancel", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(engine, null);
+            }
+        }
+
+        /// <summary>
+        /// Mono's SqlClient guards its socket's reads and writes with one lock, so a client waiting for a reply
+        /// can send its attention only when a read returns. While a statement works towards its first row,
+        /// a DONEINPROC that ends nothing is sent now and then to let the attention through.
+        /// </summary>
+        private void KeepAlive(object state)
+        {
+            lock (writer)
+            {
+                try
+                {
+                    if (stepping && !cancelled)
+                    {
+                        Flush(true);
+                        WriteDone(DoneMore, 0, 0xFF);
+                        writer.Send(false, true);
+                    }
+                }
+                catch (IOException)
+                {
+                }
+            }
+        }
+
+        /// <summary>A statement's first step, where SQLite works before anything can be sent.</summary>
+        private T Step<T>(Func<T> execute)
+        {
+            lock (writer)
+            {
+                stepping = true;
+            }
+
+            try
+            {
+                return execute();
+            }
+            finally
+            {
+                lock (writer)
+                {
+                    stepping = false;
+                }
             }
         }
 
@@ -255,16 +309,16 @@ namespace SqlServer
                     {
                         if (noExec)
                         {
-                            command.ExecuteNonQuery();
+                            Step(command.ExecuteNonQuery);
                         }
                         else if (print.Success)
                         {
                             Flush(true);
-                            Message(0xAB, 0, 0, Convert.ToString(command.ExecuteScalar(), CultureInfo.InvariantCulture));
+                            Message(0xAB, 0, 0, Convert.ToString(Step(command.ExecuteScalar), CultureInfo.InvariantCulture));
                         }
                         else
                         {
-                            using (SqliteDataReader reader = command.ExecuteReader())
+                            using (SqliteDataReader reader = Step(command.ExecuteReader))
                             {
                                 if (reader.FieldCount > 0)
                                 {
@@ -383,9 +437,9 @@ namespace SqlServer
             }
         }
 
-        private void WriteDone(int status, long count)
+        private void WriteDone(int status, long count, int token = 0xFD)
         {
-            writer.Byte(0xFD);
+            writer.Byte(token);
             writer.UShort(status);
             writer.UShort(0);
             writer.Long(count);

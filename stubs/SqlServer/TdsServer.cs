@@ -116,15 +116,15 @@ namespace SqlServer
             Bytes(Encoding.Unicode.GetBytes(value));
         }
 
-        /// <summary>Sends the full packets; with endOfMessage also the rest, marked as the last.</summary>
-        public void Send(bool endOfMessage)
+        /// <summary>Sends the full packets; with endOfMessage also the rest, marked as the last, with all the rest unmarked.</summary>
+        public void Send(bool endOfMessage, bool all = false)
         {
             byte[] data = buffer.ToArray();
             int offset = 0;
             do
             {
                 int length = Math.Min(Payload, data.Length - offset);
-                if (length < Payload && !endOfMessage)
+                if (length < Payload && !endOfMessage && !all)
                 {
                     break;
                 }

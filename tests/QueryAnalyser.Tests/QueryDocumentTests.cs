@@ -103,15 +103,18 @@ namespace QueryAnalyser.Tests
             using (var host = new TestHost())
             {
                 QueryDocument document = host.Document;
-                document.TextEditor.Text = "WITH n(i) AS (SELECT 1 UNION ALL SELECT i + 1 FROM n WHERE i < 100000000) SELECT i FROM n;";
+                // An aggregate works long before its first row; the attention must stop it all the same.
+                document.TextEditor.Text = "WITH n(i) AS (SELECT 1 UNION ALL SELECT i + 1 FROM n WHERE i < 300000000) SELECT count(*) AS antal FROM n;";
                 Key(document, Keys.F5);
-                Pump(() => Text(document, "textOutput").Contains("20000"));
+                var watch = System.Diagnostics.Stopwatch.StartNew();
+                Pump(() => watch.ElapsedMilliseconds > 2000);
 
                 Key(document, Keys.F6);
                 Pump(() => !Field<ThreadedQuery>(document, "query").IsRunning);
-
                 Assert.Contains("Avbryter fråga.", Text(document, "textMessages"));
+
                 host.Run(document, "SELECT 'igen' AS a;");
+                Assert.InRange(watch.ElapsedMilliseconds, 0, 12000);
                 Assert.Contains("igen", Text(document, "textOutput"));
             }
         }

@@ -126,6 +126,12 @@ namespace Plugin.UI.QueryAnalyser
                     Print("Fel vid körning av fråga:" + Environment.NewLine + ex.Message);
                 }
                 log.Debug("Exception vid fråga:",ex);
+                // An abort that lands inside ExecuteReader leaves its reader open on the connection,
+                // so the connection is closed and the next run opens a new one.
+                if (ex is ThreadAbortException)
+                {
+                    Command.Connection.Close();
+                }
             }
 
         }
