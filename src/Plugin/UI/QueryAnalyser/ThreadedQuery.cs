@@ -182,9 +182,9 @@ namespace Plugin.UI.QueryAnalyser
                 using (SqlDataReader dr = Command.ExecuteReader(CommandBehavior.KeyInfo))
                 {
                     int charsWide = 0;
-                    // Each pass prints one result set. The loop ends at the first result set that
-                    // has no rows.
-                    while (dr.HasRows)
+                    // Each pass prints one result set, an empty one with its header and rules. The
+                    // loop ends when NextResult has passed the last one and no columns are left.
+                    while (dr.FieldCount > 0)
                     {
                         StringBuilder builder = new StringBuilder();
                         DataTable schemaTable = dr.GetSchemaTable();
