@@ -20,7 +20,7 @@ namespace QueryAnalyser.Tests
     {
         private const string Batch = "CREATE TABLE person(id INT, name VARCHAR(20), pic BLOB);\n" +
             "INSERT INTO person VALUES (1, 'Ada', X'0102'), (2, NULL, NULL);\nPRINT 'Hej';\n" +
-            "SELECT * FROM person;\nSELECT count(*) AS antal FROM person;";
+            "SELECT * FROM person;\nSELECT name FROM person WHERE id = 99;\nSELECT count(*) AS antal FROM person;";
 
         [Fact]
         public void RunToTextPrintsEveryResultSetWithRowCountsAndServerMessages()
@@ -33,7 +33,8 @@ namespace QueryAnalyser.Tests
                 string output = Text(document, "textOutput");
                 Assert.Contains("[id]       [name]               [pic]  \n======================================\n", output);
                 Assert.Contains("1          Ada                  (BLOB) \n2          NULL                 NULL  \n", output);
-                Assert.Contains("[antal]    \n==========\n2", output);
+                // An empty result set prints its header and rules, and those after it still come.
+                Assert.Contains("[name]               \n====================\n====================\n\n[antal]    \n==========\n2", output);
                 string messages = Text(document, "textMessages");
                 Assert.Contains("(2 rader påverkade)", messages);
                 Assert.Contains("Server meddelande: Hej", messages);
