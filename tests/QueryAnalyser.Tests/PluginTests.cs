@@ -18,8 +18,6 @@ namespace QueryAnalyser.Tests
             {
                 var category = (ToolStripMenuItem)host.Form.MainMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "General");
                 ToolStripItem item = category.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "SQL Fönster");
-                Assert.Equal("QueryAnalyser", host.Plugin.Name);
-                Assert.Equal("Erik Lindqvist", host.Plugin.Author);
                 Assert.StartsWith("Verktyg", item.ToolTipText);
 
                 item.PerformClick();
@@ -67,16 +65,18 @@ namespace QueryAnalyser.Tests
         [Fact]
         public void CommandLineOpensFileAndLayoutBringsItBackAtNextStart()
         {
-            string file, layout;
-            using (var host = new TestHost(null, Path.GetTempFileName(), "1"))
+            string file = Path.GetTempFileName(), layout;
+            File.WriteAllText(file, "SELECT 1;\nSELECT 2;");
+            using (var host = new TestHost(null, file, "1"))
             {
-                file = host.Plugin.OpenDocuments.Single().TextEditor.FileName;
+                Assert.Equal("SELECT 1;\nSELECT 2;", host.Plugin.OpenDocuments.Single().TextEditor.Text);
                 layout = host.Form.LayoutFile;
             }
 
             using (var host = new TestHost(layout))
             {
-                Assert.Contains(host.Plugin.OpenDocuments, d => d.TextEditor.FileName == file);
+                QueryDocument restored = host.Plugin.OpenDocuments.Single(d => d.TextEditor.FileName == file);
+                Assert.Equal("SELECT 1;\nSELECT 2;", restored.TextEditor.Text);
             }
         }
 

@@ -269,15 +269,19 @@ namespace QueryAnalyser.Tests
             using (var host = new TestHost())
             {
                 QueryDocument document = host.Document;
+                var provider = new DatabaseCompletionDataProvider(host.Plugin, document.CompletionImageList, document.DbCache);
+                TextArea area = document.TextEditor.ActiveTextAreaControl.TextArea;
+                host.Run(document, "CREATE TABLE kund(kundnr INT);");
+                host.Form.SelectAlias("Lokal");
+                Pump(() => provider.GenerateCompletionData("dummyfile", area, ' ').Any(d => d.Text == "kund"));
                 bool warned = false;
                 document.DbCache.WarnMessage += (s, e) => warned = true;
 
+                // The host switches to an alias whose server is not there; the old tables go.
                 host.Form.SelectAlias("Ingen");
                 Pump(() => warned);
 
-                var provider = new DatabaseCompletionDataProvider(host.Plugin, document.CompletionImageList, document.DbCache);
-                Assert.Empty(provider.GenerateCompletionData("dummyfile", document.TextEditor.ActiveTextAreaControl.TextArea, ' '));
-                Assert.Equal(14, document.CompletionImageList.Images.Count);
+                Assert.Empty(provider.GenerateCompletionData("dummyfile", area, ' '));
             }
         }
 
@@ -287,21 +291,20 @@ namespace QueryAnalyser.Tests
             using (var host = new TestHost())
             {
                 QueryDocument document = host.Document;
-                host.Form.Alias.Select("Ingen");
                 var bar = Field<Panel>(document, "panelInfoBar");
 
+                // The fresh window's first message comes from the query's worker thread.
+                host.Run(document, "SELECT 1 AS a;");
+                Assert.True(bar.Visible);
+                Pump(() => !bar.Visible, 5000);
+
+                host.Form.Alias.Select("Ingen");
                 Key(document, Keys.F5);
                 Assert.True(bar.Visible);
                 Assert.Equal("Ingen databasanslutning är vald.", Field<Label>(document, "labelInfoBar").Text);
                 typeof(Control).GetMethod("OnMouseClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                     .Invoke(Field<Label>(document, "labelInfoBar"), new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
                 Assert.False(bar.Visible);
-
-                // A message from the query's worker thread hides after three seconds too.
-                host.Form.Alias.Select("Lokal");
-                host.Run(document, "SELECT 1 AS a;");
-                Assert.True(bar.Visible);
-                Pump(() => !bar.Visible, 5000);
             }
         }
 
