@@ -140,6 +140,14 @@ namespace ICSharpCode.TextEditor
         protected override void OnKeyDown(KeyEventArgs e)
         {
             owner.RaiseKeyDown(e);
+
+            // Windows types Ctrl+Space as a space; Mono's X11 driver types NUL, and not every time, so its key counts.
+            if (e.KeyData == (Keys.Control | Keys.Space))
+            {
+                RaiseKeyEvent(' ');
+                e.Handled = true;
+            }
+
             if (!e.Handled)
             {
                 base.OnKeyDown(e);
@@ -148,18 +156,10 @@ namespace ICSharpCode.TextEditor
 
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
-            // Mono's X11 driver types Ctrl+Space as NUL, where Windows types a space.
-            char ch = e.KeyChar == '\0' && (ModifierKeys & Keys.Control) != 0 ? ' ' : e.KeyChar;
-            if (KeyEventHandler != null)
+            if (e.KeyChar == '\0' || RaiseKeyEvent(e.KeyChar))
             {
-                foreach (KeyEventHandler handler in KeyEventHandler.GetInvocationList())
-                {
-                    if (handler(ch))
-                    {
-                        e.Handled = true;
-                        return;
-                    }
-                }
+                e.Handled = true;
+                return;
             }
 
             // A Ctrl chord (Ctrl+Space and the like) is a command, not text; AltGr sends Ctrl+Alt.
@@ -170,6 +170,22 @@ namespace ICSharpCode.TextEditor
             }
 
             base.OnKeyPress(e);
+        }
+
+        private bool RaiseKeyEvent(char ch)
+        {
+            if (KeyEventHandler != null)
+            {
+                foreach (KeyEventHandler handler in KeyEventHandler.GetInvocationList())
+                {
+                    if (handler(ch))
+                    {
+                        return true;
+                    }
+                }
+            }
+
+            return false;
         }
 
         protected override void OnTextChanged(EventArgs e)
