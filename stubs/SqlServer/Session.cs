@@ -34,7 +34,7 @@ namespace SqlServer
         private readonly TdsWriter writer;
         private readonly string folder;
         private SqliteConnection db;
-        private SqliteCommand running;
+        private volatile bool running;
         private Thread worker;
         private readonly Timer keepAlive;
         private volatile bool cancelled;
@@ -190,7 +190,7 @@ namespace SqlServer
         /// </summary>
         private void Interrupt()
         {
-            if (running != null)
+            if (running)
             {
                 object engine = typeof(SqliteConnection).GetField("_sql", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(db);
                 engine.GetType().GetMethod("Cancel", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(engine, null);
@@ -304,7 +304,7 @@ namespace SqlServer
                 string text = Catalog.Replace(print.Success ? "SELECT " + print.Groups[1].Value : statement, "INFORMATION_SCHEMA_$1");
                 using (var command = new SqliteCommand(noExec ? "EXPLAIN " + text : text, db))
                 {
-                    running = command;
+                    running = true;
                     try
                     {
                         if (noExec)
@@ -333,7 +333,7 @@ namespace SqlServer
                     }
                     finally
                     {
-                        running = null;
+                        running = false;
                     }
                 }
             }
