@@ -32,7 +32,8 @@ namespace QueryAnalyser.Tests
 
                 string output = Text(document, "textOutput");
                 Assert.Contains("[id]       [name]               [pic]  \n======================================\n", output);
-                Assert.Contains("1          Ada                  (BLOB) \n2          NULL                 NULL  \n", output);
+                // A NULL in a long column is as wide as its header and (BLOB).
+                Assert.Contains("1          Ada                  (BLOB) \n2          NULL                 NULL   \n", output);
                 // An empty result set prints its header and rules, and those after it still come.
                 Assert.Contains("[name]               \n====================\n====================\n\n[antal]    \n==========\n2", output);
                 string messages = Text(document, "textMessages");
@@ -95,6 +96,14 @@ namespace QueryAnalyser.Tests
                 Assert.Contains("[a]", File.ReadAllText(file));
                 Assert.Contains("i fil", File.ReadAllText(file));
                 Assert.True(Field<TextEditorControl>(host.Document, "textMessages").Visible);
+
+                // A file that cannot be written is reported, not only logged.
+                using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.None))
+                {
+                    XdoTool("key Return sleep 1 key Return");
+                    Key(host.Document, Keys.F5);
+                    Pump(() => Text(host.Document, "textOutput").Contains("Fel vid körning av fråga:"));
+                }
             }
         }
 
@@ -305,6 +314,12 @@ namespace QueryAnalyser.Tests
                 typeof(Control).GetMethod("OnMouseClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                     .Invoke(Field<Label>(document, "labelInfoBar"), new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
                 Assert.False(bar.Visible);
+
+                // A server that cannot be reached is told on the bar; Run throws nothing.
+                host.Form.Alias.Select("Borta");
+                Key(document, Keys.F5);
+                Assert.True(bar.Visible);
+                Assert.Contains("Snix_Connect", Field<Label>(document, "labelInfoBar").Text);
             }
         }
 

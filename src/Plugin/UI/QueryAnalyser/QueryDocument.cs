@@ -732,10 +732,9 @@ namespace Plugin.UI.QueryAnalyser
             {
                 if (k != null)
                 {
-                    // This assumes the key has an "Install" value. If the value is missing,
-                    // GetValue returns null and ToString throws before the local-directory
-                    // fallback is reached.
-                    @as = k.GetValue("Install").ToString();
+                    // A key with no "Install" value gives an empty path, so the folder is then
+                    // looked for under the working directory.
+                    @as = k.GetValue("Install", string.Empty).ToString();
 
                     @as = Path.Combine(@as, p);
                     if (Directory.Exists(@as))
@@ -893,9 +892,9 @@ namespace Plugin.UI.QueryAnalyser
             // Avbryt och nollställ frågan om den är igång...
             this.StopExecution();
 
-            // This query is built only as a null check, to report a missing connection and stop.
-            // The Query property below creates another instance, because StopExecution has just
-            // cleared the field.
+            // This query is built only as a null check, to report a missing or failed connection and
+            // stop. The Query property below creates another instance, because StopExecution has
+            // just cleared the field.
             if (this.CreateDBQuery() == null)
             {
                 return;
@@ -1044,10 +1043,19 @@ namespace Plugin.UI.QueryAnalyser
                                                            { Pooling = false };
 
                     this.dbConnection = new SQL.SqlConnection(b.ConnectionString);
-                    // Open can throw here, for example when the server cannot be reached. The new
-                    // connection then stays closed, so a later call with the same alias reconnects,
-                    // as it does after a cancelled query closed the connection.
-                    this.dbConnection.Open();
+                    // Open fails, for example, when the server cannot be reached. The error is shown
+                    // on the info bar and no query is made. The new connection stays closed, so a
+                    // later call with the same alias reconnects, as it does after a cancelled query
+                    // closed the connection.
+                    try
+                    {
+                        this.dbConnection.Open();
+                    }
+                    catch (SQL.SqlException e)
+                    {
+                        this.NewInformation(e.Message);
+                        return null;
+                    }
                 }
                 else
                 {

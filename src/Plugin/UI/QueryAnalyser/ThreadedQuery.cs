@@ -118,10 +118,9 @@ namespace Plugin.UI.QueryAnalyser
             }
             catch (Exception ex)
             {
-                // Stop aborts the worker, and the ThreadAbortException lands here with the state
-                // AbortRequested rather than Running. So a user stop only logs; it prints no error
-                // text.
-                if (Thread.CurrentThread.ThreadState == System.Threading.ThreadState.Running)
+                // Stop aborts the worker, and the ThreadAbortException lands here. So a user stop
+                // only logs; it prints no error text.
+                if (!(ex is ThreadAbortException))
                 {
                     Print("Fel vid körning av fråga:" + Environment.NewLine + ex.Message);
                 }
@@ -206,8 +205,9 @@ namespace Plugin.UI.QueryAnalyser
                             {
                                 // Long columns get their own width, max(name length, 6) + 1,
                                 // because ColumnSize is not usable for them. For example,
-                                // "[Photo]" gives 8.
-                                builder.Append( colName.PadRight(Math.Max(colName.Length,"(BLOB)".Length)+1, ' '));
+                                // "[Photo]" gives 8. Their NULL and (BLOB) cells use it too.
+                                columnSizes[i] = Math.Max(colName.Length,"(BLOB)".Length)+1;
+                                builder.Append( colName.PadRight(columnSizes[i], ' '));
                             }
                         }
                         // Every column is padded with one trailing space, so the rule is one
@@ -233,7 +233,7 @@ namespace Plugin.UI.QueryAnalyser
                                 }
                                 else if (isLongType[i])
                                 {
-                                    builder.Append( "(BLOB)".PadRight(Math.Max(dr.GetName(i).Length,"(BLOB)".Length)+1,' '));
+                                    builder.Append( "(BLOB)".PadRight(columnSizes[i],' '));
                                 }
                                 else
                                 {
@@ -339,7 +339,15 @@ namespace Plugin.UI.QueryAnalyser
             }
             else
             {
+                // The removed grids and splitters are disposed, so their handles and data sets
+                // are released.
+                Control[] removed = new Control[_gridContainer.Controls.Count];
+                _gridContainer.Controls.CopyTo(removed, 0);
                 _gridContainer.Controls.Clear();
+                foreach (Control control in removed)
+                {
+                    control.Dispose();
+                }
             }
         }
 
@@ -382,10 +390,10 @@ namespace Plugin.UI.QueryAnalyser
                 if (_gridContainer.Controls.Count <= 0)
                     return;
 
-                // This removes the trailing splitter. Docking the last grid as Fill and bringing
-                // it to the front makes it dock last, so it takes the remaining space. With no
-                // tables the container is empty and the count check returns early.
-                _gridContainer.Controls.RemoveAt(_gridContainer.Controls.Count - 1);
+                // Disposing the trailing splitter takes it out. Docking the last grid as Fill and
+                // bringing it to the front makes it dock last, so it takes the remaining space.
+                // With no tables the container is empty and the count check returns early.
+                _gridContainer.Controls[_gridContainer.Controls.Count - 1].Dispose();
                 Control lastcontrol = _gridContainer.Controls[_gridContainer.Controls.Count - 1];
                 lastcontrol.Dock = DockStyle.Fill;
                 lastcontrol.BringToFront();
