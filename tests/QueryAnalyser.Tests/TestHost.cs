@@ -36,7 +36,7 @@ namespace QueryAnalyser.Tests
             {
                 "Lokal=Data Source=127.0.0.1," + Server.Value.Port + ";Initial Catalog=test" + Interlocked.Increment(ref databases) + ";User ID=sa;Password=sa",
                 "Ingen=",
-                "Borta=Data Source=127.0.0.1,1;Initial Catalog=test;User ID=sa;Password=sa;Connect Timeout=2",
+                "Borta=Data Source=127.0.0.1,1;Initial Catalog=test;User ID=sa;Password=sa",
             });
             Form = new HostForm(args) { LayoutFile = layoutFile ?? Path.Combine(Folder, "layout.xml") };
             Form.Alias.SettingsFile = settings;
