@@ -92,13 +92,13 @@ namespace Plugin.UI.QueryAnalyser
         /// <summary>
         /// Internal delegete for threaded functions.
         /// </summary>
-        /// <param name="p">
+        /// <param name="text">
         /// String text appending.
         /// </param>
         /// <param name="control">
         /// Control for appending.
         /// </param>
-        private delegate void AppendTextDelegate(string p, TextEditorControl control);
+        private delegate void AppendTextDelegate(string text, TextEditorControl control);
 
         #endregion 
 
@@ -185,13 +185,13 @@ namespace Plugin.UI.QueryAnalyser
         /// <summary>
         /// Handle form close.
         /// </summary>
-        /// <param name="p">
+        /// <param name="sender">
         /// The sender control.
         /// </param>
-        /// <param name="as">
+        /// <param name="e">
         /// Event arguments.
         /// </param>
-        private void OnFormClosed(object p, FormClosedEventArgs @as)
+        private void OnFormClosed(object sender, FormClosedEventArgs e)
         {
             // This unhooks the host and cache events, so a closed window is no longer kept alive
             // or called by them. It assumes Load ran, because dbInfoCache is created there.
@@ -206,58 +206,58 @@ namespace Plugin.UI.QueryAnalyser
         /// <summary>
         /// Snabbkommandon.
         /// </summary>
-        /// <param name="p">
+        /// <param name="sender">
         /// Hmm.
         /// </param>
-        /// <param name="as">
+        /// <param name="e">
         /// Hmm.
         /// </param>
-        private void OnKeyDown(object p, KeyEventArgs @as)
+        private void OnKeyDown(object sender, KeyEventArgs e)
         {
             // Kör fråga
-            if (@as.KeyCode == Keys.F5)
+            if (e.KeyCode == Keys.F5)
             {
-                this.OnExecuteQuery(p, @as);
+                this.OnExecuteQuery(sender, e);
             }
 
             // Avbryt fråga
-            if (@as.KeyCode == Keys.F6)
+            if (e.KeyCode == Keys.F6)
             {
-                this.OnCancelQuery(p, @as);
+                this.OnCancelQuery(sender, e);
             }
 
             // Parsa fråga
-            if (@as.KeyCode == Keys.F7)
+            if (e.KeyCode == Keys.F7)
             {
-                this.OnParseQuery(p, @as);
+                this.OnParseQuery(sender, e);
             }
 
             // Avkommentera / Kommentera
-            if (@as.KeyCode == Keys.C && @as.Alt && @as.Control)
+            if (e.KeyCode == Keys.C && e.Alt && e.Control)
             {
-                this.OnToggleCommentSelectedText(p, @as);
+                this.OnToggleCommentSelectedText(sender, e);
             }
 
             // Utskrift till text
-            if (@as.KeyCode == Keys.D1 && @as.Control)
+            if (e.KeyCode == Keys.D1 && e.Control)
             {
-                this.OnOutputResultToText(p, @as);
+                this.OnOutputResultToText(sender, e);
             }
 
             // Utskrift till grid
-            if (@as.KeyCode == Keys.D2 && @as.Control)
+            if (e.KeyCode == Keys.D2 && e.Control)
             {
-                this.OnOutputResultToGrid(p, @as);
+                this.OnOutputResultToGrid(sender, e);
             }
 
             // Utskrift till fil
-            if (@as.KeyCode == Keys.D3 && @as.Control)
+            if (e.KeyCode == Keys.D3 && e.Control)
             {
-                this.OnOutputResultToFile(p, @as);
+                this.OnOutputResultToFile(sender, e);
             }
 
             // Sparar innehåll i fil om filen existerar.
-            if (@as.KeyCode == Keys.S && @as.Control && File.Exists(this.textEditor.FileName))
+            if (e.KeyCode == Keys.S && e.Control && File.Exists(this.textEditor.FileName))
             {
                 this.textEditor.SaveFile(this.textEditor.FileName);
                 Logger.Info("Sparade [" + this.textEditor.FileName);
@@ -267,13 +267,13 @@ namespace Plugin.UI.QueryAnalyser
         /// <summary>
         /// Välj meddelande fliken.
         /// </summary>
-        /// <param name="p">
+        /// <param name="sender">
         /// hmm.
         /// </param>
-        /// <param name="as">
+        /// <param name="e">
         /// Hmm.
         /// </param>
-        private void OnShowMessages(object p, EventArgs @as)
+        private void OnShowMessages(object sender, EventArgs e)
         {
             // Markera flika meddelande
             this.tabStripBottom.SelectedTab = this.tabStripButtonMessages;
@@ -287,13 +287,13 @@ namespace Plugin.UI.QueryAnalyser
         /// <summary>
         /// Välj resultat fliken.
         /// </summary>
-        /// <param name="p">
+        /// <param name="sender">
         /// hmm.
         /// </param>
-        /// <param name="as">
+        /// <param name="e">
         /// Hmm.
         /// </param>
-        private void OnShowResults(object p, EventArgs @as)
+        private void OnShowResults(object sender, EventArgs e)
         {
             // Markera flika resultat.
             this.SetResultOutputView();
@@ -303,13 +303,13 @@ namespace Plugin.UI.QueryAnalyser
         /// <summary>
         /// Init av fönster.
         /// </summary>
-        /// <param name="p">
+        /// <param name="sender">
         /// hmm.
         /// </param>
-        /// <param name="as">
+        /// <param name="e">
         /// Hmm.
         /// </param>
-        private void OnLoadDocument(object p, EventArgs @as)
+        private void OnLoadDocument(object sender, EventArgs e)
         {
             try
             {
@@ -345,22 +345,22 @@ namespace Plugin.UI.QueryAnalyser
                 // Hook plugin events.
                 this.ownerPlugin.Host.PluginEvent += this.OnPluginEvent;
             }
-            catch (Exception e)
+            catch (Exception ex)
             {
-                Logger.Warn("Fel vid inläsning av syntax highligthing definitioner.", e);
+                Logger.Warn("Fel vid inläsning av syntax highligthing definitioner.", ex);
             }
         }
 
         /// <summary>
         /// Warning from reading database information.
         /// </summary>
-        /// <param name="p">
+        /// <param name="sender">
         /// Sender.
         /// </param>
-        /// <param name="as">
+        /// <param name="e">
         /// Eventargs.
         /// </param>
-        private void OnWarnMessage(object p, EventArgs @as)
+        private void OnWarnMessage(object sender, EventArgs e)
         {
             Logger.Warn("Fel vid inläsning av databasinformation.");
         }
@@ -368,13 +368,13 @@ namespace Plugin.UI.QueryAnalyser
         /// <summary>
         /// Hantera läst databasinformation från server.
         /// </summary>
-        /// <param name="p">
+        /// <param name="sender">
         /// Sender.
         /// </param>
-        /// <param name="as">
+        /// <param name="e">
         /// Eventargs.
         /// </param>
-        private void OnReadInfoComplete(object p, EventArgs @as)
+        private void OnReadInfoComplete(object sender, EventArgs e)
         {
             Logger.Info("Databasinformation läst.");
         }
@@ -391,7 +391,7 @@ namespace Plugin.UI.QueryAnalyser
         private void OnPluginEvent(object o, PluginEventArgs e)
         {
             // Alias förändrat?
-            if (!((object)e is SelectedConnectionChangedEvent))
+            if (!(e is SelectedConnectionChangedEvent))
             {
                 return;
             }
@@ -430,29 +430,29 @@ namespace Plugin.UI.QueryAnalyser
         /// <summary>
         /// Result output keydown.
         /// </summary>
-        /// <param name="p">
+        /// <param name="sender">
         /// Source.
         /// </param>
-        /// <param name="as">
+        /// <param name="e">
         /// Keyeventarguments.
         /// </param>
-        private void OnOutputResultKeyDown(object p, KeyEventArgs @as)
+        private void OnOutputResultKeyDown(object sender, KeyEventArgs e)
         {
             // Keys are swallowed so the output pane cannot be edited, even though AppendText
             // briefly clears its read-only flag.
-            @as.SuppressKeyPress = true;
+            e.SuppressKeyPress = true;
         }
 
         /// <summary>
         /// Dölj notifieringsfält.
         /// </summary>
-        /// <param name="p">
+        /// <param name="sender">
         /// Hmm.
         /// </param>
-        /// <param name="as">
+        /// <param name="e">
         /// Hmm.
         /// </param>
-        private void OnTimerInfoBarTick(object p, EventArgs @as)
+        private void OnTimerInfoBarTick(object sender, EventArgs e)
         {
             this.panelInfoBar.Visible = false;
             this.timerInfoBar.Enabled = false;
@@ -461,13 +461,13 @@ namespace Plugin.UI.QueryAnalyser
         /// <summary>
         /// Parsar fråga.
         /// </summary>
-        /// <param name="p">
+        /// <param name="sender">
         /// hmm.
         /// </param>
-        /// <param name="as">
+        /// <param name="e">
         /// Hmm.
         /// </param>
-        private void OnParseQuery(object p, EventArgs @as)
+        private void OnParseQuery(object sender, EventArgs e)
         {
             // Nollställ textboxar...
             this.Clear();
@@ -494,13 +494,13 @@ namespace Plugin.UI.QueryAnalyser
         /// <summary>
         /// Välj utskrift av resultat till fil.
         /// </summary>
-        /// <param name="p">
+        /// <param name="sender">
         /// hmm.
         /// </param>
-        /// <param name="as">
+        /// <param name="e">
         /// Hmm.
         /// </param>
-        private void OnOutputResultToFile(object p, EventArgs @as)
+        private void OnOutputResultToFile(object sender, EventArgs e)
         {
             // These three handlers keep the result buttons mutually exclusive. CheckOnClick alone
             // would let several stay checked at once.
@@ -513,13 +513,13 @@ namespace Plugin.UI.QueryAnalyser
         /// <summary>
         /// Välj utskrift av resultat till grid.
         /// </summary>
-        /// <param name="p">
+        /// <param name="sender">
         /// hmm.
         /// </param>
-        /// <param name="as">
+        /// <param name="e">
         /// Hmm.
         /// </param>
-        private void OnOutputResultToGrid(object p, EventArgs @as)
+        private void OnOutputResultToGrid(object sender, EventArgs e)
         {
             this.toolButtonResultToGrid.Checked = true;
             this.toolButtonResultToFile.CheckState = CheckState.Unchecked;
@@ -530,13 +530,13 @@ namespace Plugin.UI.QueryAnalyser
         /// <summary>
         /// Välj utskrift av resultat till text.
         /// </summary>
-        /// <param name="p">
+        /// <param name="sender">
         /// hmm.
         /// </param>
-        /// <param name="as">
+        /// <param name="e">
         /// Hmm.
         /// </param>
-        private void OnOutputResultToText(object p, EventArgs @as)
+        private void OnOutputResultToText(object sender, EventArgs e)
         {
             this.toolButtonResultToText.Checked = true;
             this.toolButtonResultToFile.CheckState = CheckState.Unchecked;
@@ -547,13 +547,13 @@ namespace Plugin.UI.QueryAnalyser
         /// <summary>
         /// Kommentera / avkommentera markerad text.
         /// </summary>
-        /// <param name="p">
+        /// <param name="sender">
         /// hmm.
         /// </param>
-        /// <param name="as">
+        /// <param name="e">
         /// Hmm.
         /// </param>
-        private void OnToggleCommentSelectedText(object p, EventArgs @as)
+        private void OnToggleCommentSelectedText(object sender, EventArgs e)
         {
             // The 2 passed in is the length of the "--" line comment marker.
             this.ToggleCommentSelection(this.textEditor, 2, "--");
@@ -615,13 +615,13 @@ namespace Plugin.UI.QueryAnalyser
         /// <summary>
         /// Avbryt query.
         /// </summary>
-        /// <param name="p">
+        /// <param name="sender">
         /// hmm.
         /// </param>
-        /// <param name="as">
+        /// <param name="e">
         /// Hmm.
         /// </param>
-        private void OnCancelQuery(object p, EventArgs @as)
+        private void OnCancelQuery(object sender, EventArgs e)
         {
             this.AppendText("Avbryter fråga.", TextOutputDirection.Both);
             if (this.query != null)
@@ -636,13 +636,13 @@ namespace Plugin.UI.QueryAnalyser
         /// <summary>
         /// Öppna fil dialog för textfiler.
         /// </summary>
-        /// <param name="p">
+        /// <param name="sender">
         /// hmm.
         /// </param>
-        /// <param name="as">
+        /// <param name="e">
         /// Hmm.
         /// </param>
-        private void OnOpenFile(object p, EventArgs @as)
+        private void OnOpenFile(object sender, EventArgs e)
         {
             // SQL hittas här.
             this.openFileDialog.InitialDirectory = this.GetScriptPath();
@@ -665,13 +665,13 @@ namespace Plugin.UI.QueryAnalyser
         /// <summary>
         /// Spara fil dialog för textfiler.
         /// </summary>
-        /// <param name="p">
+        /// <param name="sender">
         /// hmm.
         /// </param>
-        /// <param name="as">
+        /// <param name="e">
         /// Hmm.
         /// </param>
-        private void OnSaveFile(object p, EventArgs @as)
+        private void OnSaveFile(object sender, EventArgs e)
         {
             // Saving starts in the working directory, while opening starts in the script path.
             this.saveFileDialog.InitialDirectory = Directory.GetCurrentDirectory();
@@ -724,8 +724,8 @@ namespace Plugin.UI.QueryAnalyser
             // the current user's registry and then under the working directory. If neither exists,
             // the working directory itself is returned, so the open dialog always gets a usable
             // start folder.
-            string p = "Script_MSSQL";
-            string @as = string.Empty;
+            string folder = "Script_MSSQL";
+            string path = string.Empty;
 
             // Kolla i registret.
             using (RegistryKey k = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\Cydemex Lön AB\\Cydemex PS", false))
@@ -734,22 +734,22 @@ namespace Plugin.UI.QueryAnalyser
                 {
                     // A key with no "Install" value gives an empty path, so the folder is then
                     // looked for under the working directory.
-                    @as = k.GetValue("Install", string.Empty).ToString();
+                    path = k.GetValue("Install", string.Empty).ToString();
 
-                    @as = Path.Combine(@as, p);
-                    if (Directory.Exists(@as))
+                    path = Path.Combine(path, folder);
+                    if (Directory.Exists(path))
                     {
-                        return @as;
+                        return path;
                     }
                 }
             }
 
             // Kolla i lokala katalogen.
-            @as = Directory.GetCurrentDirectory();
-            @as = Path.Combine(@as, p);
-            if (Directory.Exists(@as))
+            path = Directory.GetCurrentDirectory();
+            path = Path.Combine(path, folder);
+            if (Directory.Exists(path))
             {
-                return @as;
+                return path;
             }
 
             // Annars..
@@ -759,45 +759,45 @@ namespace Plugin.UI.QueryAnalyser
         /// <summary>
         /// Skapa filter av olika filer från en sträng array.
         /// </summary>
-        /// <param name="p">
+        /// <param name="extensions">
         /// Extensions.
         /// </param>
         /// <returns>
         /// Filter string.
         /// </returns>
-        private string CreateHLMangerFilter(string[] p)
+        private string CreateHLMangerFilter(string[] extensions)
         {
-            StringBuilder @as = new StringBuilder();
+            StringBuilder filter = new StringBuilder();
 
             // Text format
-            foreach (string by in p)
+            foreach (string extension in extensions)
             {
-                @as.Append(string.Format("*{0};", by));
+                filter.Append(string.Format("*{0};", extension));
             }
 
             // Each extension leaves a trailing ";", and this drops the last one, so ".sql" and
             // ".txt" give "*.sql;*.txt". With no extensions the builder is empty and Remove is
             // called with a start index of -1.
-            @as.Remove(@as.Length - 1, 1);
-            return @as.ToString();
+            filter.Remove(filter.Length - 1, 1);
+            return filter.ToString();
         }
 
         /// <summary>
         /// Skapa filter för fildialoger från highlighting manager.
         /// </summary>
-        /// <param name="p">
+        /// <param name="highlightingManager">
         /// Highlighting manager.
         /// </param>
         /// <returns>
         /// The create h l manger filter.
         /// </returns>
-        private string CreateHLMangerFilter(HighlightingManager p)
+        private string CreateHLMangerFilter(HighlightingManager highlightingManager)
         {
-            StringBuilder @as = new StringBuilder();
-            @as.Append("Alla filer|*.*|");
+            StringBuilder filter = new StringBuilder();
+            filter.Append("Alla filer|*.*|");
 
             // Extract definitions in highlighting manager.
-            foreach (object o in p.HighlightingDefinitions)
+            foreach (object o in highlightingManager.HighlightingDefinitions)
             {
                 // Only entries shaped as a DictionaryEntry wrapping another DictionaryEntry keyed
                 // by a SyntaxMode become filter rows. Anything else in the definitions is skipped.
@@ -817,25 +817,25 @@ namespace Plugin.UI.QueryAnalyser
                 DictionaryEntry rdef = (DictionaryEntry)val.Value;
 
                 SyntaxMode sm = (SyntaxMode)rdef.Key;
-                @as.Append(string.Format("{0}|{1}|", sm.Name, this.CreateHLMangerFilter(sm.Extensions)));
+                filter.Append(string.Format("{0}|{1}|", sm.Name, this.CreateHLMangerFilter(sm.Extensions)));
             }
 
             // The "Alla filer|*.*|" prefix guarantees at least one character here. This removes
             // the final "|" so the filter has the "name|pattern" pairs that file dialogs need, for
             // example "Alla filer|*.*|SQL|*.sql".
-            @as.Remove(@as.Length - 1, 1);
-            return @as.ToString();
+            filter.Remove(filter.Length - 1, 1);
+            return filter.ToString();
         }
 
         /// <summary>
         /// Kontrollera om någon info har ändrats i registret..
         /// </summary>
-        /// <param name="p">
+        /// <param name="changed">
         /// hmm.
         /// </param>
-        private void CheckOwnerProperties(out bool p)
+        private void CheckOwnerProperties(out bool changed)
         {
-            p = false;
+            changed = false;
         }
 
         /// <summary>
@@ -881,13 +881,13 @@ namespace Plugin.UI.QueryAnalyser
         /// <summary>
         /// Validerar och exekverar SQL query.
         /// </summary>
-        /// <param name="p">
+        /// <param name="sender">
         /// Hmm.
         /// </param>
-        /// <param name="as">
+        /// <param name="e">
         /// Hmm.
         /// </param>
-        private void OnExecuteQuery(object p, EventArgs @as)
+        private void OnExecuteQuery(object sender, EventArgs e)
         {
             // Avbryt och nollställ frågan om den är igång...
             this.StopExecution();
@@ -932,25 +932,25 @@ namespace Plugin.UI.QueryAnalyser
         /// <summary>
         /// Added text to designated text edit controls.
         /// </summary>
-        /// <param name="p">
+        /// <param name="text">
         /// Text to append.
         /// </param>
-        /// <param name="as">
+        /// <param name="direction">
         /// Direction to add text.
         /// </param>
-        private void AppendText(string p, TextOutputDirection @as)
+        private void AppendText(string text, TextOutputDirection direction)
         {
-            switch (@as)
+            switch (direction)
             {
                 case TextOutputDirection.Result:
-                    this.AppendText(p, this.textOutput);
+                    this.AppendText(text, this.textOutput);
                     break;
                 case TextOutputDirection.Messages:
-                    this.AppendText(p, this.textMessages);
+                    this.AppendText(text, this.textMessages);
                     break;
                 case TextOutputDirection.Both:
-                    this.AppendText(p, this.textOutput);
-                    this.AppendText(p, this.textMessages);
+                    this.AppendText(text, this.textOutput);
+                    this.AppendText(text, this.textMessages);
                     break;
                 default:
                     break;
@@ -960,45 +960,45 @@ namespace Plugin.UI.QueryAnalyser
         /// <summary>
         /// Append text to textarea with new line at end.
         /// </summary>
-        /// <param name="p">
+        /// <param name="text">
         /// Messages.
         /// </param>
-        /// <param name="as">
+        /// <param name="direction">
         /// Direction.
         /// </param>
-        private void AppendTextLN(string p, TextOutputDirection @as)
+        private void AppendTextLN(string text, TextOutputDirection direction)
         {
-            this.AppendText(p + Environment.NewLine, @as);
+            this.AppendText(text + Environment.NewLine, direction);
         }
 
         /// <summary>
         /// Local method for appending text.
         /// </summary>
-        /// <param name="p">
+        /// <param name="text">
         /// Sträng.
         /// </param>
-        /// <param name="as">
+        /// <param name="control">
         /// Direction.
         /// </param>
-        private void AppendText(string p, TextEditorControl @as)
+        private void AppendText(string text, TextEditorControl control)
         {
             // Check threat test.
-            if (@as.InvokeRequired)
+            if (control.InvokeRequired)
             {
-                @as.Invoke(new AppendTextDelegate(this.AppendText), new object[] { p, @as });
+                control.Invoke(new AppendTextDelegate(this.AppendText), new object[] { text, control });
                 return;
             }
 
             // Lägg till resultat.
-            @as.IsReadOnly = false;
+            control.IsReadOnly = false;
 
-            @as.BeginUpdate();
+            control.BeginUpdate();
             // Inserting at the current text length always appends at the end.
-            @as.Document.Insert(@as.Document.TextContent.Length, p);
-            @as.EndUpdate();
+            control.Document.Insert(control.Document.TextContent.Length, text);
+            control.EndUpdate();
 
             // Make read only again.
-            @as.IsReadOnly = true;
+            control.IsReadOnly = true;
         }
 
         #region DB queries
@@ -1011,16 +1011,16 @@ namespace Plugin.UI.QueryAnalyser
         /// </returns>
         private ThreadedQuery CreateDBQuery()
         {
-            string c = string.Empty;
+            string sql = string.Empty;
 
             // Skaffa fråga antingen markerad text eller från textarea.
             if (this.textEditor.ActiveTextAreaControl.SelectionManager.HasSomethingSelected)
             {
-                c = this.textEditor.ActiveTextAreaControl.SelectionManager.SelectedText;
+                sql = this.textEditor.ActiveTextAreaControl.SelectionManager.SelectedText;
             }
             else
             {
-                c = this.textEditor.Text;
+                sql = this.textEditor.Text;
             }
 
             // Skapa ny anslutning eller återanvänd?
@@ -1078,7 +1078,7 @@ namespace Plugin.UI.QueryAnalyser
 
             // Skapa kommendot.
             SQL.SqlCommand command = this.dbConnection.CreateCommand();
-            command.CommandText = c;
+            command.CommandText = sql;
 
             // A new command is created on every call, so this handler is attached to a fresh
             // object each time and does not stack.
@@ -1097,17 +1097,17 @@ namespace Plugin.UI.QueryAnalyser
         /// <summary>
         /// Skriver påverkade antalet rader i resultat exekvering.
         /// </summary>
-        /// <param name="p">
+        /// <param name="sender">
         /// Source.
         /// </param>
-        /// <param name="as">
+        /// <param name="e">
         /// Arguments.
         /// </param>
-        private void OnStatementCompleted(object p, System.Data.StatementCompletedEventArgs @as)
+        private void OnStatementCompleted(object sender, System.Data.StatementCompletedEventArgs e)
         {
             // The message ends with a newline, and AppendTextLN adds another, so each count is
             // followed by a blank line.
-            string res = "(" + @as.RecordCount + " rader påverkade)" + Environment.NewLine;
+            string res = "(" + e.RecordCount + " rader påverkade)" + Environment.NewLine;
             this.AppendTextLN(res, TextOutputDirection.Messages);
             this.NewInformation(res);
         }
@@ -1115,16 +1115,16 @@ namespace Plugin.UI.QueryAnalyser
         /// <summary>
         /// Hämtar meddelanden från SQL server.
         /// </summary>
-        /// <param name="p">
+        /// <param name="sender">
         /// Source.
         /// </param>
-        /// <param name="as">
+        /// <param name="e">
         /// Arguments.
         /// </param>
-        private void OnStatementInfoMessage(object p, System.Data.SqlClient.SqlInfoMessageEventArgs @as)
+        private void OnStatementInfoMessage(object sender, System.Data.SqlClient.SqlInfoMessageEventArgs e)
         {
-            this.AppendTextLN("Server meddelande: " + @as.Message, TextOutputDirection.Messages);
-            this.NewInformation(@as.Message);
+            this.AppendTextLN("Server meddelande: " + e.Message, TextOutputDirection.Messages);
+            this.NewInformation(e.Message);
         }
 
         #endregion
@@ -1171,21 +1171,21 @@ namespace Plugin.UI.QueryAnalyser
         /// <summary>
         /// Informa användaren om något.
         /// </summary>
-        /// <param name="p">
+        /// <param name="message">
         /// String.
         /// </param>
-        private void NewInformation(string p)
+        private void NewInformation(string message)
         {
             // This is called from worker callbacks and connection events, so it hops onto the UI
             // thread before touching the label and timer. The window is asked, not the hidden bar,
             // which may have no handle yet and would then answer that no hop is needed.
             if (this.InvokeRequired)
             {
-                this.Invoke(new Action<string>(this.NewInformation), new object[] { p });
+                this.Invoke(new Action<string>(this.NewInformation), new object[] { message });
                 return;
             }
 
-            this.labelInfoBar.Text = p;
+            this.labelInfoBar.Text = message;
             this.panelInfoBar.Visible = true;
             // Enabling the timer restarts the 3000 ms countdown, and its tick hides the bar again.
             this.timerInfoBar.Enabled = true;
