@@ -113,8 +113,7 @@ namespace Plugin.UI.QueryAnalyser
                     ExecToFile();
                 }
 
-                String s = "Exekveringstid: " + (DateTime.Now-t1);
-                AppendMessage(s);
+                AppendMessage("Exekveringstid: " + (DateTime.Now-t1));
             }
             catch (Exception ex)
             {
@@ -292,9 +291,9 @@ namespace Plugin.UI.QueryAnalyser
             return r["NumericPrecision"] != DBNull.Value && !(int.Parse(r["NumericPrecision"].ToString()) == 255);
         }
 
-        private void Print(string p)
+        private void Print(string text)
         {
-            AppendMessage(p + Environment.NewLine);
+            AppendMessage(text + Environment.NewLine);
         }
 
         private void AppendMessage(string text)
@@ -331,7 +330,7 @@ namespace Plugin.UI.QueryAnalyser
             }
         }
 
-        private void CleanGrid(Panel grid)
+        private void CleanGrid(Panel container)
         {
             if (_gridContainer.InvokeRequired)
             {
@@ -379,7 +378,7 @@ namespace Plugin.UI.QueryAnalyser
             }
         }
 
-        private void RemoveLastSplitter(Panel grid)
+        private void RemoveLastSplitter(Panel container)
         {
             if (_gridContainer.InvokeRequired)
             {
@@ -402,7 +401,7 @@ namespace Plugin.UI.QueryAnalyser
             }
         }
 
-        private void DisableGridContainerPainting(Panel grid)
+        private void DisableGridContainerPainting(Panel container)
         {
             if (_gridContainer.InvokeRequired)
             {
@@ -414,7 +413,7 @@ namespace Plugin.UI.QueryAnalyser
             }
         }
 
-        private void EnableGridContainerPainting(Panel grid)
+        private void EnableGridContainerPainting(Panel container)
         {
             if (_gridContainer.InvokeRequired)
             {

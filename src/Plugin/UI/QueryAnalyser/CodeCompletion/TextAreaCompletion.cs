@@ -21,12 +21,12 @@ class TextAreaCompletion
 		this.editor = editor;
 	}
 
-	public static TextAreaCompletion Attach( QueryDocument c, TextEditorControl d )
+	public static TextAreaCompletion Attach( QueryDocument mainForm, TextEditorControl editor )
 	{
-		var controller = new TextAreaCompletion( c, d );
-		d.ActiveTextAreaControl.TextArea.KeyEventHandler += controller.TextArea_KeyEventHandler;
+		var controller = new TextAreaCompletion( mainForm, editor );
+		editor.ActiveTextAreaControl.TextArea.KeyEventHandler += controller.TextArea_KeyEventHandler;
 		// Disposing the editor runs the close handler, so an open window is released too.
-		d.Disposed += controller.CodeCompletionWindowClosed;
+		editor.Disposed += controller.CodeCompletionWindowClosed;
 		return controller;
 	}
 
