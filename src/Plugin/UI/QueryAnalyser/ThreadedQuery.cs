@@ -193,21 +193,13 @@ namespace Plugin.UI.QueryAnalyser
                         {
                             DataRow r = schemaTable.Rows[i];
                             string colName = "[" + r["ColumnName"].ToString() + "]";
-                            columnSizes[i] = GetColumnWidth(r, colName);
                             isLongType[i] = bool.Parse(r["IsLong"].ToString());
 
-                            if (!isLongType[i])
-                            {
-                                builder.Append( colName.PadRight(columnSizes[i], ' '));
-                            }
-                            else
-                            {
-                                // Long columns get their own width, max(name length, 6) + 1,
-                                // because ColumnSize is not usable for them. For example,
-                                // "[Photo]" gives 8. Their NULL and (BLOB) cells use it too.
-                                columnSizes[i] = Math.Max(colName.Length,"(BLOB)".Length)+1;
-                                builder.Append( colName.PadRight(columnSizes[i], ' '));
-                            }
+                            // Long columns get their own width, max(name length, 6) + 1, because
+                            // ColumnSize is not usable for them. For example, "[Photo]" gives 8.
+                            // Their NULL and (BLOB) cells use it too.
+                            columnSizes[i] = isLongType[i] ? Math.Max(colName.Length,"(BLOB)".Length)+1 : GetColumnWidth(r, colName);
+                            builder.Append( colName.PadRight(columnSizes[i], ' '));
                         }
                         // Every column is padded with one trailing space, so the rule is one
                         // character shorter than the header. For example, one int column has
